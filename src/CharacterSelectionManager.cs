@@ -1,0 +1,286 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class CharacterSelectionManager : MonoBehaviour
+{
+	[SerializeField]
+	private Image m_slotOne;
+
+	[SerializeField]
+	private Image m_slotTwo;
+
+	[SerializeField]
+	private Image m_slotThree;
+
+	[SerializeField]
+	private Image m_slotFour;
+
+	[SerializeField]
+	private Sprite m_playerOneOver;
+
+	[SerializeField]
+	private Sprite m_playerTwoOver;
+
+	[SerializeField]
+	private Sprite m_playerOneSelected;
+
+	[SerializeField]
+	private Sprite m_playerTwoSelected;
+
+	[SerializeField]
+	private Sprite m_playerOneOverTwoSelected;
+
+	[SerializeField]
+	private Sprite m_playerOneOverTwoOver;
+
+	[SerializeField]
+	private Sprite m_playerTwoOverOneSelected;
+
+	[SerializeField]
+	private Sprite m_playerOneSelectedTwoSelected;
+
+	private int m_playerOneSlot = 1;
+
+	private int m_playerTwoSlot = 2;
+
+	private float m_playerOneReselectionTime;
+
+	private float m_playerTwoReselectionTime;
+
+	private bool m_playerOneConfirmed;
+
+	private bool m_playerTwoConfirmed;
+
+	private void Update()
+	{
+		// Both players update before the UI and scene check, so a double confirm in one frame
+		// loads the scene at once.
+		UpdatePlayerController(1);
+		UpdatePlayerController(2);
+		UpdateUI();
+		if (m_playerOneConfirmed && m_playerTwoConfirmed)
+		{
+			SceneManager.LoadScene("CombatScene");
+		}
+	}
+
+	private void UpdatePlayerController(int player)
+	{
+		string text = "_P" + player;
+		// A confirmed player can only cancel with B; movement and A are ignored until then.
+		if ((player == 1) ? m_playerOneConfirmed : m_playerTwoConfirmed)
+		{
+			if (!Input.GetButtonDown("B" + text))
+			{
+				return;
+			}
+			if (player == 1)
+			{
+				m_playerOneConfirmed = false;
+			}
+			else
+			{
+				m_playerTwoConfirmed = false;
+			}
+		}
+		else if (Input.GetButtonDown("A" + text))
+		{
+			if (player == 1)
+			{
+				m_playerOneConfirmed = true;
+				SetCharacterSelected(player);
+			}
+			else
+			{
+				m_playerTwoConfirmed = true;
+				SetCharacterSelected(player);
+			}
+		}
+		else if ((player == 1 && m_playerOneReselectionTime <= 0f) || (player == 2 && m_playerTwoReselectionTime <= 0f))
+		{
+			// Vertical input wins over horizontal when the stick is diagonal.
+			if (VerticalMovementUsed(text))
+			{
+				SetPlayerReselectionTime(player);
+				CompleteVerticalMovement(player);
+			}
+			else if (HorizontalMovementUsed(text))
+			{
+				SetPlayerReselectionTime(player);
+				CompleteHorizontalMovement(player);
+			}
+		}
+		else if (player == 1)
+		{
+			m_playerOneReselectionTime -= Time.deltaTime;
+		}
+		else
+		{
+			m_playerTwoReselectionTime -= Time.deltaTime;
+		}
+	}
+
+	private bool VerticalMovementUsed(string controllerPrefix)
+	{
+		return Input.GetAxis("LeftJoystickY" + controllerPrefix) != 0f;
+	}
+
+	private bool HorizontalMovementUsed(string controllerPrefix)
+	{
+		return Input.GetAxis("LeftJoystickX" + controllerPrefix) != 0f;
+	}
+
+	private void SetPlayerReselectionTime(int player)
+	{
+		if (player == 1)
+		{
+			m_playerOneReselectionTime = 0.2f;
+		}
+		else
+		{
+			m_playerTwoReselectionTime = 0.2f;
+		}
+	}
+
+	private void UpdateUI()
+	{
+		// Slots are numbered 1 to 4 in a 2×2 grid; only slots under a cursor are shown.
+		for (int i = 0; i < 4; i++)
+		{
+			Image imageSlot = GetImageSlot(i);
+			bool flag = i + 1 == m_playerOneSlot || i + 1 == m_playerTwoSlot;
+			((Behaviour)imageSlot).enabled = flag;
+			if (flag)
+			{
+				imageSlot.sprite = GetImageSpriteToApply(i + 1);
+			}
+		}
+	}
+
+	private void CompleteVerticalMovement(int player)
+	{
+		if (player == 1)
+		{
+			// Vertical moves swap rows: 1 and 3 swap, as do 2 and 4.
+			if (m_playerOneSlot + 2 > 4)
+			{
+				m_playerOneSlot -= 2;
+			}
+			else
+			{
+				m_playerOneSlot += 2;
+			}
+		}
+		else if (m_playerTwoSlot + 2 > 4)
+		{
+			m_playerTwoSlot -= 2;
+		}
+		else
+		{
+			m_playerTwoSlot += 2;
+		}
+	}
+
+	private void CompleteHorizontalMovement(int player)
+	{
+		if (player == 1)
+		{
+			// Horizontal moves swap columns: odd slots step right, even slots step left, so 1 and
+			// 2 swap, as do 3 and 4.
+			if ((m_playerOneSlot + 1) % 2 == 0)
+			{
+				m_playerOneSlot++;
+			}
+			else
+			{
+				m_playerOneSlot--;
+			}
+		}
+		else if ((m_playerTwoSlot + 1) % 2 == 0)
+		{
+			m_playerTwoSlot++;
+		}
+		else
+		{
+			m_playerTwoSlot--;
+		}
+	}
+
+	private Image GetImageSlot(int index)
+	{
+		switch (index)
+		{
+		case 0:
+			return m_slotOne;
+		case 1:
+			return m_slotTwo;
+		case 2:
+			return m_slotThree;
+		case 3:
+			return m_slotFour;
+		default:
+			return m_slotOne;
+		}
+	}
+
+	private Sprite GetImageSpriteToApply(int index)
+	{
+		// Both cursors may share a slot, and both players may confirm the same character.
+		if (index == m_playerOneSlot && index == m_playerTwoSlot)
+		{
+			if (m_playerOneConfirmed && m_playerTwoConfirmed)
+			{
+				return m_playerOneSelectedTwoSelected;
+			}
+			if (m_playerOneConfirmed)
+			{
+				return m_playerTwoOverOneSelected;
+			}
+			if (m_playerTwoConfirmed)
+			{
+				return m_playerOneOverTwoSelected;
+			}
+			return m_playerOneOverTwoOver;
+		}
+		if (index == m_playerOneSlot)
+		{
+			if (!m_playerOneConfirmed)
+			{
+				return m_playerOneOver;
+			}
+			return m_playerOneSelected;
+		}
+		// Reached only when the index is player two's slot, since UpdateUI calls this only for
+		// occupied slots.
+		if (!m_playerTwoConfirmed)
+		{
+			return m_playerTwoOver;
+		}
+		return m_playerTwoSelected;
+	}
+
+	private void SetCharacterSelected(int player)
+	{
+		int num = ((player != 1) ? m_playerTwoSlot : m_playerOneSlot);
+		string value = string.Empty;
+		switch (num)
+		{
+		case 2:
+			value = "Dad";
+			break;
+		case 3:
+			value = "Daughter";
+			break;
+		case 4:
+			value = "Dog";
+			break;
+		case 1:
+		default:
+			value = "Gran";
+			break;
+		}
+		// The combat scene reads the chosen name under the keys Player1 and Player2.
+		PlayerPrefs.SetString("Player" + player, value);
+	}
+}
