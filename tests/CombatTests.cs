@@ -27,11 +27,12 @@ public class CombatTests
 	public void HealthBarsTurnYellowBelowSixtyPercentAndRedBelowAQuarter()
 	{
 		string[] lines = Game.Play(Game.k_toFight + Repeat("B_P2\n30\n", 10) + "70\n");
+		string screen = string.Join("\n", lines);
 
-		Assert.Contains("PlayerOneHealth=p1-green 0.60", string.Join("\n", lines));
-		Assert.Contains("PlayerOneHealth=p1-yellow 0.50", string.Join("\n", lines));
-		Assert.Contains("PlayerOneHealth=p1-yellow 0.30", string.Join("\n", lines));
-		Assert.Contains("PlayerOneHealth=p1-red 0.20", string.Join("\n", lines));
+		Assert.Contains("PlayerOneHealth=p1-green 0.60", screen);
+		Assert.Contains("PlayerOneHealth=p1-yellow 0.50", screen);
+		Assert.Contains("PlayerOneHealth=p1-yellow 0.30", screen);
+		Assert.Contains("PlayerOneHealth=p1-red 0.20", screen);
 		Assert.Contains("VictoryMessage=p2-wins", lines.Last());
 	}
 

@@ -26,7 +26,7 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
 			{
-				if (behaviour.m_started && behaviour.enabled && behaviour.gameObject.activeInHierarchy)
+				if (behaviour.m_started && behaviour.enabled)
 				{
 					Call(behaviour, "Update");
 				}
