@@ -103,7 +103,7 @@ public class CharacterFighting : MonoBehaviour
 
 	public void SetSpecialImage(Image specialImage)
 	{
-		if (!(specialImage == null))
+		if (specialImage != null)
 		{
 			m_specialImage = specialImage;
 			m_specialImage.sprite = m_specialSpriteGeneric;
@@ -114,11 +114,11 @@ public class CharacterFighting : MonoBehaviour
 	{
 		// Blocking scales damage by m_blockModifier, so with the defaults a 10 kick against a
 		// block removes 5 health.
-		float num = ((!m_movement.IsCharacterBlocking()) ? 1f : m_blockModifier);
+		float damageModifier = m_movement.IsCharacterBlocking() ? m_blockModifier : 1f;
 		// Hits on a dying or dead fighter are ignored, so SetDying runs only once.
 		if (!m_movement.IsCharacterDying() && !m_movement.IsCharacterDead())
 		{
-			m_health -= damageTaken * num;
+			m_health -= damageTaken * damageModifier;
 			if (m_healthBar != null)
 			{
 				float fillAmount = m_healthBar.fillAmount;
@@ -165,36 +165,36 @@ public class CharacterFighting : MonoBehaviour
 			m_hitInCurrentAttack = true;
 			// Knockback is signed by which side the target is on and grows with distance, e.g.
 			// target 3 units right with punch power 7 gives +21.
-			m_otherPlayer.TakeDamage(m_punchAttackPower, (m_otherPlayer.transform.position.x - base.transform.position.x) * m_punchAttackPower);
+			m_otherPlayer.TakeDamage(m_punchAttackPower, (m_otherPlayer.transform.position.x - transform.position.x) * m_punchAttackPower);
 		}
 		else if (m_movement.IsKicking() && OtherPlayerInRange(m_kickRange))
 		{
 			m_hitInCurrentAttack = true;
-			m_otherPlayer.TakeDamage(m_kickAttackPower, (m_otherPlayer.transform.position.x - base.transform.position.x) * m_kickAttackPower);
+			m_otherPlayer.TakeDamage(m_kickAttackPower, (m_otherPlayer.transform.position.x - transform.position.x) * m_kickAttackPower);
 		}
 		else if (m_movement.IsSpecial() && OtherPlayerInRange(m_specialRange))
 		{
 			m_hitInCurrentAttack = true;
-			m_otherPlayer.TakeDamage(m_specialAttackPower, (m_otherPlayer.transform.position.x - base.transform.position.x) * m_specialAttackPower);
+			m_otherPlayer.TakeDamage(m_specialAttackPower, (m_otherPlayer.transform.position.x - transform.position.x) * m_specialAttackPower);
 		}
 	}
 
 	private bool OtherPlayerInRange(float attackRange)
 	{
-		Vector3 position = base.transform.position;
-		Vector3 position2 = m_otherPlayer.transform.position;
+		Vector3 position = transform.position;
+		Vector3 otherPosition = m_otherPlayer.transform.position;
 		// A fighter at exactly the same x is out of range on both sides.
-		return (position2.x < position.x && position2.x >= position.x - attackRange) || (position2.x > position.x && position2.x <= position.x + attackRange);
+		return (otherPosition.x < position.x && otherPosition.x >= position.x - attackRange) || (otherPosition.x > position.x && otherPosition.x <= position.x + attackRange);
 	}
 
 	private void UpdateUI()
 	{
 		// Alpha follows charge, e.g. 50 of 100 gives alpha 0.5; the charged sprite appears only at
 		// full charge.
-		if (!(m_specialImage == null))
+		if (m_specialImage != null)
 		{
-			((Graphic)m_specialImage).color = new Color(1f, 1f, 1f, Mathf.Clamp01(m_specialAbilityCharge / m_maxSpecialChargeValue));
-			if (((Graphic)m_specialImage).color.a >= 1f)
+			m_specialImage.color = new Color(1f, 1f, 1f, Mathf.Clamp01(m_specialAbilityCharge / m_maxSpecialChargeValue));
+			if (m_specialImage.color.a >= 1f)
 			{
 				m_specialImage.sprite = m_specialSpriteCharged;
 			}
