@@ -185,14 +185,14 @@ public class CharacterMovement : MonoBehaviour
 	{
 		// The state before this frame's input decides whether to advance the animation or restart
 		// it from frame 0 and play the new state's sound.
-		CharacterActionState characterState = m_characterState;
+		CharacterActionState previousState = m_characterState;
 		// Without a manager, or while it disallows movement, input is ignored but animations still
 		// run.
 		if (m_manager != null && m_manager.CanCharactersMove())
 		{
 			UpdateCharacter();
 		}
-		if (characterState == m_characterState)
+		if (previousState == m_characterState)
 		{
 			UpdateAnimation();
 			return;
@@ -419,7 +419,7 @@ public class CharacterMovement : MonoBehaviour
 				{
 					// Non-looping animations end in IDLE, except dying, which ends in the looping
 					// DEAD state.
-					m_characterState = ((m_characterState != CharacterActionState.DYING) ? CharacterActionState.IDLE : CharacterActionState.DEAD);
+					m_characterState = m_characterState == CharacterActionState.DYING ? CharacterActionState.DEAD : CharacterActionState.IDLE;
 				}
 			}
 			m_spriteRenderer.sprite = m_spriteAnimations[m_characterState][m_animationIndex];
