@@ -67,11 +67,11 @@ public class CharacterSelectionManager : MonoBehaviour
 
 	private void UpdatePlayerController(int player)
 	{
-		string text = "_P" + player;
+		string controllerPrefix = "_P" + player;
 		// A confirmed player can only cancel with B; movement and A are ignored until then.
 		if ((player == 1) ? m_playerOneConfirmed : m_playerTwoConfirmed)
 		{
-			if (!Input.GetButtonDown("B" + text))
+			if (!Input.GetButtonDown("B" + controllerPrefix))
 			{
 				return;
 			}
@@ -84,7 +84,7 @@ public class CharacterSelectionManager : MonoBehaviour
 				m_playerTwoConfirmed = false;
 			}
 		}
-		else if (Input.GetButtonDown("A" + text))
+		else if (Input.GetButtonDown("A" + controllerPrefix))
 		{
 			if (player == 1)
 			{
@@ -100,12 +100,12 @@ public class CharacterSelectionManager : MonoBehaviour
 		else if ((player == 1 && m_playerOneReselectionTime <= 0f) || (player == 2 && m_playerTwoReselectionTime <= 0f))
 		{
 			// Vertical input wins over horizontal when the stick is diagonal.
-			if (VerticalMovementUsed(text))
+			if (VerticalMovementUsed(controllerPrefix))
 			{
 				SetPlayerReselectionTime(player);
 				CompleteVerticalMovement(player);
 			}
-			else if (HorizontalMovementUsed(text))
+			else if (HorizontalMovementUsed(controllerPrefix))
 			{
 				SetPlayerReselectionTime(player);
 				CompleteHorizontalMovement(player);
@@ -149,9 +149,9 @@ public class CharacterSelectionManager : MonoBehaviour
 		for (int i = 0; i < 4; i++)
 		{
 			Image imageSlot = GetImageSlot(i);
-			bool flag = i + 1 == m_playerOneSlot || i + 1 == m_playerTwoSlot;
-			((Behaviour)imageSlot).enabled = flag;
-			if (flag)
+			bool occupied = i + 1 == m_playerOneSlot || i + 1 == m_playerTwoSlot;
+			imageSlot.enabled = occupied;
+			if (occupied)
 			{
 				imageSlot.sprite = GetImageSpriteToApply(i + 1);
 			}
@@ -224,10 +224,10 @@ public class CharacterSelectionManager : MonoBehaviour
 		}
 	}
 
-	private Sprite GetImageSpriteToApply(int index)
+	private Sprite GetImageSpriteToApply(int slot)
 	{
 		// Both cursors may share a slot, and both players may confirm the same character.
-		if (index == m_playerOneSlot && index == m_playerTwoSlot)
+		if (slot == m_playerOneSlot && slot == m_playerTwoSlot)
 		{
 			if (m_playerOneConfirmed && m_playerTwoConfirmed)
 			{
@@ -243,7 +243,7 @@ public class CharacterSelectionManager : MonoBehaviour
 			}
 			return m_playerOneOverTwoOver;
 		}
-		if (index == m_playerOneSlot)
+		if (slot == m_playerOneSlot)
 		{
 			if (!m_playerOneConfirmed)
 			{
@@ -251,7 +251,7 @@ public class CharacterSelectionManager : MonoBehaviour
 			}
 			return m_playerOneSelected;
 		}
-		// Reached only when the index is player two's slot, since UpdateUI calls this only for
+		// Reached only when the slot is player two's slot, since UpdateUI calls this only for
 		// occupied slots.
 		if (!m_playerTwoConfirmed)
 		{
@@ -262,25 +262,25 @@ public class CharacterSelectionManager : MonoBehaviour
 
 	private void SetCharacterSelected(int player)
 	{
-		int num = ((player != 1) ? m_playerTwoSlot : m_playerOneSlot);
-		string value = string.Empty;
-		switch (num)
+		int slot = player == 1 ? m_playerOneSlot : m_playerTwoSlot;
+		string character = string.Empty;
+		switch (slot)
 		{
 		case 2:
-			value = "Dad";
+			character = "Dad";
 			break;
 		case 3:
-			value = "Daughter";
+			character = "Daughter";
 			break;
 		case 4:
-			value = "Dog";
+			character = "Dog";
 			break;
 		case 1:
 		default:
-			value = "Gran";
+			character = "Gran";
 			break;
 		}
 		// The combat scene reads the chosen name under the keys Player1 and Player2.
-		PlayerPrefs.SetString("Player" + player, value);
+		PlayerPrefs.SetString("Player" + player, character);
 	}
 }
