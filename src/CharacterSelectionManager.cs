@@ -267,17 +267,17 @@ public class CharacterSelectionManager : MonoBehaviour
 		switch (slot)
 		{
 		case 2:
-			character = "Dad";
+			character = Constants.k_dadSelectionString;
 			break;
 		case 3:
-			character = "Daughter";
+			character = Constants.k_daughterSelectionString;
 			break;
 		case 4:
-			character = "Dog";
+			character = Constants.k_dogSelectionString;
 			break;
 		case 1:
 		default:
-			character = "Gran";
+			character = Constants.k_granSelectionString;
 			break;
 		}
 		// The combat scene reads the chosen name under the keys Player1 and Player2.

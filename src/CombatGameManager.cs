@@ -203,17 +203,17 @@ public class CombatGameManager : MonoBehaviour
         string playerCharacter = PlayerPrefs.GetString("Player" + playerNumber);
         switch (playerCharacter)
         {
-            case "Gran":
+            case Constants.k_granSelectionString:
                 // The fighter is parented to its start transform, so it spawns at that position.
                 GameObject granClone = Instantiate(Resources.Load(k_granPrefabPath), startTransform) as GameObject;
                 return granClone.GetComponent<CharacterMovement>();
-            case "Dad":
+            case Constants.k_dadSelectionString:
                 GameObject dadClone = Instantiate(Resources.Load(k_dadPrefabPath), startTransform) as GameObject;
                 return dadClone.GetComponent<CharacterMovement>();
-            case "Daughter":
+            case Constants.k_daughterSelectionString:
                 GameObject girlClone = Instantiate(Resources.Load(k_girlPrefabPath), startTransform) as GameObject;
                 return girlClone.GetComponent<CharacterMovement>();
-            case "Dog":
+            case Constants.k_dogSelectionString:
                 GameObject dogClone = Instantiate(Resources.Load(k_dogPrefabPath), startTransform) as GameObject;
                 return dogClone.GetComponent<CharacterMovement>();
         }
