@@ -251,7 +251,7 @@ public class CharacterSelectionManager : MonoBehaviour
 			}
 			return m_playerOneSelected;
 		}
-		// Reached only when the slot is player two's slot, since UpdateUI calls this only for
+		// Reached only for player two's slot, since UpdateUI calls this only for
 		// occupied slots.
 		if (!m_playerTwoConfirmed)
 		{
